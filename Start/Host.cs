@@ -114,7 +114,7 @@ public static class Host
 
     static tk2dUIItem Item(GameObject obj, GameObject target, string onDown, string onUp, string onClick)
     {
-        tk2dUIItem item = obj.GetComponent<tk2dUIItem>() ?? obj.AddComponent<tk2dUIItem>();
+        tk2dUIItem item = obj.AddComponent<tk2dUIItem>();
         item.sendMessageTarget = target;
         item.SendMessageOnDownMethodName = onDown;
         item.SendMessageOnUpMethodName = onUp;
