@@ -8,6 +8,7 @@ using UnityEngine;
 public static class Host
 {
     public const float FRAME_TIME = 1f / 60f;
+    const string KEY_BOARD = "Container/Anchor (LowerCenter)/KeyBoard/";
     public static UI_STAGE_SELECTION _stageSelection;
     public static UI_GAME_TEBAK_ICON _puzzle;
     static GameObject[] _roots = new GameObject[0];
@@ -64,17 +65,16 @@ public static class Host
         Node(puzzle, "Container/Anchor (UpperCenter)/QUIZ/_QuizImage").AddComponent<SpriteRenderer>();
         Node(puzzle, "Container/Anchor (UpperCenter)/QUIZ/tAnswer").AddComponent<tk2dTextMesh>();
         Node(puzzle, "Container/Anchor (UpperCenter)/QUIZ/InputContainer");
-        string keyBoard = "Container/Anchor (LowerCenter)/KeyBoard/";
         for (char letter = 'A'; letter <= 'Z'; letter++)
         {
-            Item(Node(puzzle, keyBoard + "Key " + letter), puzzle, "KeyDown", "KeyUp", null);
-            Node(puzzle, keyBoard + "Key " + letter + "/tKey").AddComponent<tk2dTextMesh>().text = letter + string.Empty;
+            Item(Node(puzzle, KEY_BOARD + "Key " + letter), puzzle, "KeyDown", "KeyUp", null);
+            Node(puzzle, KEY_BOARD + "Key " + letter + "/tKey").AddComponent<tk2dTextMesh>().text = letter + string.Empty;
         }
-        Item(Node(puzzle, keyBoard + "Space"), puzzle, null, null, "InputSpace");
-        Item(Node(puzzle, keyBoard + "Delete"), puzzle, "KeyDownDelete", "KeyUp", null);
-        Item(Node(puzzle, keyBoard + "HintButton"), puzzle, null, null, "UseHint");
-        Node(puzzle, keyBoard + "HintButton/tHint").AddComponent<tk2dTextMesh>();
-        Item(Node(puzzle, keyBoard + "RequestButton"), puzzle, null, null, "RequestHint").gameObject.AddComponent<tk2dSlicedSprite>();
+        Item(Node(puzzle, KEY_BOARD + "Space"), puzzle, null, null, "InputSpace");
+        Item(Node(puzzle, KEY_BOARD + "Delete"), puzzle, "KeyDownDelete", "KeyUp", null);
+        Item(Node(puzzle, KEY_BOARD + "HintButton"), puzzle, null, null, "UseHint");
+        Node(puzzle, KEY_BOARD + "HintButton/tHint").AddComponent<tk2dTextMesh>();
+        Item(Node(puzzle, KEY_BOARD + "RequestButton"), puzzle, null, null, "RequestHint").gameObject.AddComponent<tk2dSlicedSprite>();
         _puzzle = puzzle.AddComponent<UI_GAME_TEBAK_ICON>();
         _puzzle._iconItemPrefab = icon.AddComponent<TebakIconItem>();
         _puzzle._inputBoxPrefab = inputBox.AddComponent<InputTextClass>();
@@ -138,7 +138,6 @@ public static class Host
     public static void Command(string line)
     {
         string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-        string keyBoard = "Container/Anchor (LowerCenter)/KeyBoard/";
         bool done = true;
         switch (words[0])
         {
@@ -157,16 +156,16 @@ public static class Host
                 break;
             case "type" when words.Length > 1:
                 foreach (char letter in line.Substring(line.IndexOf(' ') + 1).ToUpper())
-                    done &= Tap(_puzzle.transform.Find(keyBoard + (letter == ' ' ? "Space" : "Key " + letter)));
+                    done &= Tap(_puzzle.transform.Find(KEY_BOARD + (letter == ' ' ? "Space" : "Key " + letter)));
                 break;
             case "delete":
-                done = Tap(_puzzle.transform.Find(keyBoard + "Delete"));
+                done = Tap(_puzzle.transform.Find(KEY_BOARD + "Delete"));
                 break;
             case "hint":
-                done = Tap(_puzzle.transform.Find(keyBoard + "HintButton"));
+                done = Tap(_puzzle.transform.Find(KEY_BOARD + "HintButton"));
                 break;
             case "video":
-                done = Tap(_puzzle.transform.Find(keyBoard + "RequestButton"));
+                done = Tap(_puzzle.transform.Find(KEY_BOARD + "RequestButton"));
                 break;
             case "back":
                 done = Tap(_stageSelection.transform.Find("Container/BackButton")) || Tap(_puzzle.transform.Find("Container/BackButton"));
@@ -237,8 +236,7 @@ public static class Host
         else if (Visible(_puzzle))
         {
             Transform top = _puzzle.transform.Find("Container/Anchor (UpperCenter)");
-            Transform keyBoard = _puzzle.transform.Find("Container/Anchor (LowerCenter)/KeyBoard");
-            screen.AppendLine("== " + Text(top, "tTitle") + " | hints " + Text(keyBoard, "HintButton/tHint") + " | video " + (keyBoard.Find("RequestButton").GetComponent<tk2dSlicedSprite>().color.Equals(Color.grey) ? "grey" : "ready"));
+            screen.AppendLine("== " + Text(top, "tTitle") + " | hints " + Text(_puzzle.transform, KEY_BOARD + "HintButton/tHint") + " | video " + (_puzzle.transform.Find(KEY_BOARD + "RequestButton").GetComponent<tk2dSlicedSprite>().color.Equals(Color.grey) ? "grey" : "ready"));
             Rows(screen, top.Find("QUIZ/_QuizImage/IconContainer"), 2f, i => "<" + i.GetComponent<SpriteRenderer>().sprite?.name + ">");
             Rows(screen, top.Find("QUIZ/InputContainer"), 0.6f, b => b.GetComponent<tk2dTextMesh>().text.Length > 0 ? b.GetComponent<tk2dTextMesh>().text : "_");
             screen.AppendLine("(type WORDS, delete, hint, video, x, back)");
