@@ -348,7 +348,8 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
 
     void AddText(string text)
     {
-        if (_isCorrect)
+        // A space only parts words: the boxes and _answer hold letters alone.
+        if (_isCorrect || text == " ")
             return;
         // Input stops once every box is filled; further keys are ignored.
         if (_cursor >= _answer.Length)
@@ -543,8 +544,9 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
         if (_refreshButtonVideoAdsCd > 0)
             _refreshButtonVideoAdsCd -= Time.deltaTime;
 
-        // X key reveals one more letter like UseHint but without spending or checking hint count.
-        if (Input.GetKeyDown(KeyCode.X))
+        // X key reveals one more letter like UseHint but without spending or checking hint count;
+        // like UseHint it does nothing once the puzzle is solved.
+        if (Input.GetKeyDown(KeyCode.X) && !_isCorrect)
         {
             SaveDataManager.SaveHint();
             UpdateHintText();
