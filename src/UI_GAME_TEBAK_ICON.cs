@@ -116,23 +116,23 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
         _tAnswer.text = string.Empty;
         _tAnswer.Commit();
 
-        List<PuzzleIconClass> Jungles = ContentManagerTebakIcon.Instance._items;
+        List<PuzzleIconClass> items = ContentManagerTebakIcon.Instance._items;
         int _Chapter = GameController._chapterSelect;
         int _Lvl = GameController._StageSelect;
 
-        for (int i = 0; i < Jungles.Count; i++)
+        for (int i = 0; i < items.Count; i++)
         {
-            if (Jungles[i]._id == _Lvl && Jungles[i]._chapterId == _Chapter)
+            if (items[i]._id == _Lvl && items[i]._chapterId == _Chapter)
             {
                 // Answer is kept upper case so it can be compared with the upper-case key letters
                 // typed into _tAnswer.
-                _answer = Jungles[i]._answer.ToUpper();
+                _answer = items[i]._answer.ToUpper();
                 _iconContainer.localScale = new Vector3(0.3125f, 0.3125f, 0.3125f);
-                _tQuizTitle.text = Jungles[i]._question.ToUpper();
+                _tQuizTitle.text = items[i]._question.ToUpper();
 
                 // Each space-separated word of the answer names one sprite under
                 // Resources/PuzzleArt, loaded lower case.
-                string[] splitString = Jungles[i]._answer.ToLower().Split(" "[0]);
+                string[] splitString = items[i]._answer.ToLower().Split(" "[0]);
                 int len = splitString.Length;
 
                 // Start X centres the icons one unit apart: for 3 words x begins at -1 and icons
@@ -197,11 +197,11 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
         // Row budget in letters; each time a word would pass it the budget grows by 15 and a new
         // row begins.
         int limit = 15;
-        int toch = 0;
+        int letterCount = 0;
         for (int i = 0; i < splitString.Length; i++)
         {
             Debug.Log(splitString[i]);
-            if (toch + splitString[i].Length > limit)
+            if (letterCount + splitString[i].Length > limit)
             {
                 limit += 15;
                 // 99 marks a row break and 88 the end; word indexes stay below 88, so answers of
@@ -215,7 +215,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
             {
                 joinString.Add(i);
             }
-            toch += splitString[i].Length;
+            letterCount += splitString[i].Length;
         }
         // Closing marker so the final row is added to joinStringArray.
         joinString.Add(88);
@@ -576,19 +576,19 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
     /// </summary>
     void UpdateProgress()
     {
-        List<PuzzleIconClass> jung = ContentManagerTebakIcon.Instance._items;
+        List<PuzzleIconClass> items = ContentManagerTebakIcon.Instance._items;
         int _Chapter = GameController._chapterSelect;
         int _Lvl = GameController._StageSelect;
 
-        for (int i = 0; i < jung.Count; i++)
+        for (int i = 0; i < items.Count; i++)
         {
-            if (jung[i]._id == _Lvl && jung[i]._chapterId == _Chapter)
+            if (items[i]._id == _Lvl && items[i]._chapterId == _Chapter)
             {
                 Debug.Log("Puzzle Ch " + _Chapter + " lv " + _Lvl + " is Complete");
                 ContentManagerTebakIcon.Instance._items[i]._unlocked = 1;
                 ContentManagerTebakIcon.Instance._items[i]._complete = 1;
                 // Last item in the list: no next stage exists.
-                if (i + 1 >= jung.Count)
+                if (i + 1 >= items.Count)
                 {
                     Debug.Log("nggak ada level baru balik ke stage select");
                     SaveDataManager.Instance.SaveDataProgression();
@@ -598,7 +598,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
                 {
                     // Relies on items being ordered by chapter and stage, so i + 1 is the
                     // following stage.
-                    if (jung[i + 1]._chapterId == _Chapter)
+                    if (items[i + 1]._chapterId == _Chapter)
                     {
                         Debug.Log("Next level masih ada kita unlock");
                         ContentManagerTebakIcon.Instance._items[i + 1]._unlocked = 1;
