@@ -252,7 +252,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
         {
             // Centres the row: for "AB CD " (length 6) x starts at -(5 * 0.55 / 2) + 0.225 =
             // -1.15.
-            x = ((float)joinStringArray[i].Length - 1f) * xOffset / 2f * -1f + 0.225f;
+            x = (joinStringArray[i].Length - 1f) * xOffset / 2f * -1f + 0.225f;
             for (int j = 0; j < joinStringArray[i].Length - 1; j++)
             {
 
@@ -325,7 +325,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
         try
         {
             AudioController.Play("sfxKeyUp");
-            obj.transform.GetChild(0).GetComponent<tk2dTextMesh>().color = new Color(255 / 255f, 255 / 255f, 255 / 255f);
+            obj.transform.GetChild(0).GetComponent<tk2dTextMesh>().color = Color.white;
         }
         catch (UnityException ur)
         {
