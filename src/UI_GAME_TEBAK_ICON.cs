@@ -13,7 +13,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
     /// <summary>
     /// Set in Awake, so it points at the most recently woken instance.
     /// </summary>
-    public static UI_GAME_TEBAK_ICON Instances;
+    public static UI_GAME_TEBAK_ICON Instance;
 
     tk2dTextMesh _tAnswer;
     tk2dTextMesh _tHint;
@@ -34,7 +34,7 @@ public class UI_GAME_TEBAK_ICON : MonoBehaviour
 
     void Awake()
     {
-        Instances = this;
+        Instance = this;
         _anim = GetComponent<Animator>();
         // The screen stays hidden until a scene event switches its cameras on.
         _container = transform.Find("Container").gameObject;
